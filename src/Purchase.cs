@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+public class Purchase : MonoBehaviour
+{
+	void Start()
+	{
+	}
+}
