@@ -190,7 +190,7 @@ public class SoccerPlayer : MonoBehaviour, TriggerListener {
 			
 			if (value) {
 				dashShoes = false;
-				wingedShoes = false;
+				goldShoes = false;
 			} else {
 				if(!goldShoes && !dashShoes) {
 					emission.enabled = false;
@@ -235,7 +235,7 @@ public class SoccerPlayer : MonoBehaviour, TriggerListener {
 			particles.startColor = new Color(1, 0.5f, 0);
 			
 			if (value) {
-				goldShoes = false;
+				wingedShoes = false;
 				dashShoes = false;
 			} else {
 				if(!wingedShoes && !dashShoes) {
