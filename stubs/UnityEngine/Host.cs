@@ -138,7 +138,6 @@ namespace UnityEngine
         {
             Broadcast("OnApplicationQuit");
             PlayerPrefs.Save();
-            Application.quit = true;
         }
 
         static void LoadPendingScene()
@@ -411,8 +410,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        internal static bool quit;
-
         public static RuntimePlatform platform
         {
             get { return RuntimePlatform.LinuxPlayer; }
@@ -421,12 +418,6 @@ namespace UnityEngine
         public static bool isShowingSplashScreen
         {
             get { return false; }
-        }
-
-        /// <summary>True once the game asked to quit (the host then stops).</summary>
-        public static bool HasQuit
-        {
-            get { return quit; }
         }
 
         public static void Quit()
