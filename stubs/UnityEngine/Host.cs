@@ -232,7 +232,8 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     // the game's own scripts keep their public (serialized) fields; the engine's parts keep all
-                    if (f.IsPublic || t.Namespace != null)
+                    // but MonoBehaviour's started flag, so that a clone gets its own Start
+                    if (f.IsPublic || t.Namespace != null && t != typeof(MonoBehaviour))
                     {
                         f.SetValue(to, Remap(f.GetValue(from), map));
                     }
