@@ -637,6 +637,9 @@ public class SoccerPlayer : MonoBehaviour, TriggerListener {
 		
 		animator.Play("fall", true, false);
 		fallenSound.Play();
+		if (Global.Referee != null) {
+			Global.Referee.Tackled(gameObject, by);
+		}
 	}
 	
 	public void SentAway() {
