@@ -128,6 +128,7 @@ namespace UnityEngine
             nextReleased.Clear();
             sceneToLoad = null;
             fixedTimeLeft = 0f;
+            Array.Clear(Physics2D.ignored, 0, Physics2D.ignored.Length);
             Time.timeScale = 1f;
             Time.time = Time.timeSinceLevelLoad = 0f;
             SceneManager.active = new Scene();

@@ -184,7 +184,7 @@ namespace UnityEngine
     {
         const float Skin = 0.01f;
         public static Vector2 gravity = new Vector2(0f, -9.81f);
-        static readonly bool[,] ignored = new bool[32, 32];
+        internal static readonly bool[,] ignored = new bool[32, 32];
         static List<Contact> contacts = new List<Contact>();
 
         /// <summary>Two colliders touching in a step; normal points from b toward a.</summary>
