@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -15,6 +16,12 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Host.Reset();
+        // a new run of the game: no dialog or spinner made yet, nothing paused
+        typeof(UIDialog).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(WaitSpinner).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(Global).GetField("paused", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        Global.CurrentLevel = 0;
+        UnityEngine.Random.InitState(1);
         PlayerPrefs.Path = prefsPath;
         Host.BuildScene = DuelScene.Build;
         Host.Scenes = new List<string>(DuelScene.Scenes);

@@ -9,13 +9,6 @@ using Xunit;
 
 public class PresentationTests : GameTest
 {
-    public PresentationTests()
-    {
-        // no dialog or spinner yet: their statics outlive Host.Reset
-        typeof(UIDialog).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(WaitSpinner).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
     static void Tap(KeyCode key)
     {
         Host.Press(key);

@@ -226,8 +226,6 @@ public class ProgressTests : GameTest
     [Fact]
     public void APurchaseEndsInTheFailureDialogRestoreIsUnsupportedAndOnlyAPaidGameHidesTheButton()
     {
-        // A fresh engine has no dialog yet; an earlier test's destroyed one stays referenced.
-        typeof(UIDialog).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         MenuLogic menu = null;
         Host.Build(() =>
         {
