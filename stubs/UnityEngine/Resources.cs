@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Resources: loads the assets shipped in Resources/ beside the program.
 // A PNG file is a Texture2D or a Sprite, Name.prefab.xml an inactive prefab template (a GameObject
-// tree whose elements are component types and whose attributes set their public members, with
-// references as paths inside the prefab and a Material named by its shader), Name.ttf a Font.
-// Assets are cached by path.
+// tree whose elements are component types and whose attributes set their public fields: a Vector3
+// as "x,y,z", a Material named by its shader, references as paths inside the prefab). Any other
+// asset (the fonts) is missing: null, as the engine answers. Assets are cached by path.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -38,10 +38,6 @@ namespace UnityEngine
                 else if (File.Exists(file + ".prefab.xml"))
                 {
                     asset = LoadPrefab(XElement.Load(file + ".prefab.xml"));
-                }
-                else if (File.Exists(file + ".ttf"))
-                {
-                    asset = new Font { name = Path.GetFileName(path) };
                 }
                 cache[key] = asset;
             }
@@ -129,53 +125,26 @@ namespace UnityEngine
         static void SetMember(Component target, string member, string text, GameObject prefab)
         {
             FieldInfo field = target.GetType().GetField(member);
-            PropertyInfo property = target.GetType().GetProperty(member);
-            Type type = field?.FieldType ?? property.PropertyType;
-            float[] n = type == typeof(Color) || type == typeof(Vector2) || type == typeof(Vector3)
-                ? text.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray()
-                : null;
             object value;
-            if (type == typeof(Color))
+            if (field.FieldType == typeof(Vector3))
             {
-                value = new Color(n[0], n[1], n[2], n[3]);
+                float[] n = text.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+                value = new Vector3(n[0], n[1], n[2]);
             }
-            else if (type == typeof(Vector2))
-            {
-                value = new Vector2(n[0], n[1]);
-            }
-            else if (type == typeof(Vector3))
-            {
-                value = new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
-            }
-            else if (type == typeof(Material))
+            else if (field.FieldType == typeof(Material))
             {
                 value = new Material(Shader.Find(text));
             }
-            else if (type.IsEnum)
-            {
-                value = Enum.Parse(type, text);
-            }
-            else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            else
             {
                 GameObject go = prefab;
                 foreach (string name in text.Split('/'))
                 {
                     go = go.transform.children.First(c => c.name == name).gameObject;
                 }
-                value = type == typeof(GameObject) ? go : (object)go.GetComponent(type);
+                value = field.FieldType == typeof(GameObject) ? go : (object)go.GetComponent(field.FieldType);
             }
-            else
-            {
-                value = Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
-            }
-            if (field != null)
-            {
-                field.SetValue(target, value);
-            }
-            else
-            {
-                property.SetValue(target, value);
-            }
+            field.SetValue(target, value);
         }
     }
 }
