@@ -15,10 +15,9 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-        internal static readonly List<Component> toAwake = new List<Component>();
         internal static bool deferAwake;
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
-        static readonly HashSet<object> held = new HashSet<object>(), pressed = new HashSet<object>(), released = new HashSet<object>();
+        internal static readonly HashSet<object> held = new HashSet<object>(), pressed = new HashSet<object>(), released = new HashSet<object>();
         static readonly HashSet<object> nextPressed = new HashSet<object>(), nextReleased = new HashSet<object>();
         static float fixedTimeLeft;
         internal static string sceneToLoad;
@@ -93,26 +92,6 @@ namespace UnityEngine
             nextReleased.Add(key);
         }
 
-        internal static bool Held(object key)
-        {
-            return held.Contains(key);
-        }
-
-        internal static bool Pressed(object key)
-        {
-            return pressed.Contains(key);
-        }
-
-        internal static bool Released(object key)
-        {
-            return released.Contains(key);
-        }
-
-        internal static bool AnyPressed
-        {
-            get { return pressed.Count > 0; }
-        }
-
         /// <summary>Drops every object and all frame state: a fresh start of the engine (PlayerPrefs stay).</summary>
         public static void Reset()
         {
@@ -122,7 +101,6 @@ namespace UnityEngine
             }
             objects.Clear();
             destroyQueue.Clear();
-            toAwake.Clear();
             held.Clear();
             nextPressed.Clear();
             nextReleased.Clear();
@@ -345,32 +323,32 @@ namespace UnityEngine
     {
         public static bool GetKey(KeyCode key)
         {
-            return Host.Held(key);
+            return Host.held.Contains(key);
         }
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return Host.Pressed(key);
+            return Host.pressed.Contains(key);
         }
 
         public static bool GetKeyUp(KeyCode key)
         {
-            return Host.Released(key);
+            return Host.released.Contains(key);
         }
 
         public static bool GetButtonDown(string buttonName)
         {
-            return Host.Pressed(buttonName);
+            return Host.pressed.Contains(buttonName);
         }
 
         public static bool GetButtonUp(string buttonName)
         {
-            return Host.Released(buttonName);
+            return Host.released.Contains(buttonName);
         }
 
         public static bool anyKeyDown
         {
-            get { return Host.AnyPressed; }
+            get { return Host.pressed.Count > 0; }
         }
 
         public static int touchCount
