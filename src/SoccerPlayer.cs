@@ -561,9 +561,9 @@ public class SoccerPlayer : MonoBehaviour, TriggerListener {
 		) {
 			foreach (SoccerPlayer other in takeBallPlayers) {
 				if (other.ball != null && !other.Spinning) {
-					ball = other.ball;
+					Ball = other.ball;
 					other.ball.Possessor = this;
-					other.ball = null;
+					other.Ball = null;
 					ballTakenSound.Play();
 				}
 			}
@@ -796,9 +796,9 @@ public class SoccerPlayer : MonoBehaviour, TriggerListener {
 								if (other.Ball != null &&
 									other.ball != null
 								) {
-									ball = other.ball;
+									Ball = other.ball;
 									other.ball.Possessor = this;
-									other.ball = null;
+									other.Ball = null;
 									ballTakenSound.Play();
 								}
 							}
