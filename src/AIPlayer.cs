@@ -459,7 +459,7 @@ public class AIPlayer : SoccerPlayer, TriggerListener
     {
         if (TryChasing && ChasingCooldown <= 0.0f)
         {
-            if ((ballInRange != null || playersInRange != null) && Ball == null)
+            if ((ballInRange != null || playersInRange.Count > 0) && Ball == null)
             {
                 State = States.CHASE;
                 ChasingCooldown = 1.0f;
@@ -471,7 +471,7 @@ public class AIPlayer : SoccerPlayer, TriggerListener
 
     private void DoChase()
     {
-        if (Ball != null || (ballInRange == null && playersInRange == null))
+        if (Ball != null || (ballInRange == null && playersInRange.Count == 0))
         {
             GoIdle();
         }

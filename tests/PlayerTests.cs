@@ -42,6 +42,11 @@ public class PlayerTests : GameTest
         Host.Step(Program.FrameTime);
     }
 
+    static bool BallColliderOn(SoccerPlayer p)
+    {
+        return p.GetComponents<CircleCollider2D>().Single(c => c.radius == 0.33f).enabled;
+    }
+
     static TouchButtonControl Button(string name)
     {
         return GameObject.Find("TouchButton " + name).GetComponent<TouchButtonControl>();
@@ -149,8 +154,27 @@ public class PlayerTests : GameTest
         Assert.False(p3.InPossession);
         Give(ai);
         Hold(KeyCode.D, 0.5f);
-        Assert.True(p3.InPossession && ai.Ball == null);
+        Assert.True(p3.InPossession && ai.Ball == null && BallColliderOn(p3) && !BallColliderOn(ai));
         Assert.True(ai.GetComponent<SimpleSpriteAnimator>().Playing("fall"));
+    }
+
+    [Fact]
+    public void Player1TakingTheBallWithMSwitchesBothBallCollidersAndHisButtons()
+    {
+        HumanPlayer p1 = StartDuel();
+        AIPlayer ai = Find<AIPlayer>();
+        ai.AcceptInput = false;
+        Give(p1);
+        Hold(KeyCode.UpArrow, 0f);
+        Host.Run(1.5f);
+        ai.transform.position = new Vector3(-2f, 0.5f, 0f);
+        ai.transform.localScale = new Vector3(-1f, 1f, 1f);
+        p1.transform.position = new Vector3(-0.9f, 0.5f, 0f);
+        Give(ai);
+        Assert.True(BallColliderOn(ai) && !BallColliderOn(p1) && !Button("Airkick").enabled);
+        Hold(KeyCode.M, 0f);
+        Assert.True(p1.InPossession && ai.Ball == null);
+        Assert.True(BallColliderOn(p1) && !BallColliderOn(ai) && Button("Airkick").enabled);
     }
 
     [Fact]
@@ -255,7 +279,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void AiRolesWalkToTheirZoneAndHoldItWithoutTheBall()
+    public void AiRolesWithNothingInRangeStayIdleAndWalkToTheirZoneAndHoldItWithoutTheBall()
     {
         foreach ((string role, float x, int way) in new[] { ("Goalie", 6f, 1), ("Defender", 6f, 0), ("Midfield", 6f, -1), ("Midfield", -6f, 1), ("Attacker", -6f, 0) })
         {
@@ -263,14 +287,15 @@ public class PlayerTests : GameTest
             {
                 DuelScene.Build(name);
                 AIPlayer a = GameObject.Find("Player2").GetComponent<AIPlayer>();
-                a.TryChasing = a.Defender = false;
+                a.Defender = false;
                 typeof(AIPlayer).GetField(role).SetValue(a, true);
                 a.transform.position = new Vector3(x, 0.5f, 0f);
-                GameObject.Find("Player1").transform.position = new Vector3(-10f, 0.5f, 0f);
-                GameObject.Find("Ball").transform.position = new Vector3(-12f, 0.5f, 0f);
+                GameObject.Find("Player1").transform.position = new Vector3(-x * 10f / 6f, 0.5f, 0f);
+                GameObject.Find("Ball").transform.position = new Vector3(-x * 2f, 0.5f, 0f);
             };
             StartDuel();
             Host.Run(0.5f);
+            Assert.NotEqual(AIPlayer.States.CHASE, Find<AIPlayer>().State);
             Assert.Equal(way, System.Math.Sign(System.Math.Round(Find<AIPlayer>().transform.position.x - x)));
         }
     }
