@@ -246,7 +246,9 @@ public class PresentationTests : GameTest
             t.Menus = menus;
             t.MainCanvas = canvas.AddComponent<RectTransform>();
             t.MainCamera = camera.AddComponent<Camera>();
-            camera.AddComponent<MenuLogic>();
+            MenuLogic logic = camera.AddComponent<MenuLogic>();
+            logic.PriceText = DuelScene.UIText("Price", camera);
+            logic.PurchaseButton = DuelScene.Make("PurchaseButton", camera);
         });
         Host.Step(Program.FrameTime);
         Assert.Equal("100", shown());

@@ -224,7 +224,7 @@ public class ProgressTests : GameTest
     }
 
     [Fact]
-    public void APurchaseEndsInTheFailureDialogRestoreIsUnsupportedAndOnlyAPaidGameHidesTheButton()
+    public void TheStoreSetsTheMenusPriceOnTheNextFrameAPurchaseEndsInTheFailureDialogRestoreIsUnsupportedAndOnlyAPaidGameHidesTheButton()
     {
         MenuLogic menu = null;
         Host.Build(() =>
@@ -232,10 +232,16 @@ public class ProgressTests : GameTest
             DuelScene.BuildStorage();
             menu = DuelScene.Make("Menu").AddComponent<MenuLogic>();
             menu.PriceText = DuelScene.UIText("Price", DuelScene.Make("Canvas"));
+            menu.PriceText.text = "Price";
             menu.PurchaseButton = DuelScene.Make("PurchaseButton");
         });
-        LanguageManager.Instance.ChangeLanguage("en");
+        Assert.False(Global.MarketConnected);
+        Assert.Equal("Price", menu.PriceText.text);
+        Host.Step(Program.FrameTime);
         Assert.True(Global.MarketConnected);
+        Assert.Equal(IAPManager.controller.products.WithID("level_pack_ad_free").metadata.localizedPriceString, menu.PriceText.text);
+        Assert.True(menu.PurchaseButton.activeSelf);
+        LanguageManager.Instance.ChangeLanguage("en");
         Global.StartPurchase();
         Host.Step(Program.FrameTime);
         UIDialog dialog = Find<UIDialog>();
@@ -251,8 +257,6 @@ public class ProgressTests : GameTest
         Console.SetOut(console);
         Assert.Contains("Not supported on this platform", log.ToString());
         Assert.Equal(0, Global.Storage.Payed);
-        menu.UpdatePrice();
-        Assert.True(menu.PurchaseButton.activeSelf);
         Global.Storage.Payed = 1;
         menu.UpdatePrice();
         Assert.False(menu.PurchaseButton.activeSelf);

@@ -21,6 +21,8 @@ namespace UnityEngine
         static readonly HashSet<object> nextPressed = new HashSet<object>(), nextReleased = new HashSet<object>();
         static float fixedTimeLeft;
         internal static string sceneToLoad;
+        /// <summary>Answers that a service gives back on the next frame, not inside the call (a store's).</summary>
+        internal static readonly List<Action> nextFrame = new List<Action>();
 
         /// <summary>Builds the objects of the named scene; set by the program that plays the engine.</summary>
         public static Action<string> BuildScene;
@@ -31,6 +33,9 @@ namespace UnityEngine
         /// <summary>Runs one frame of deltaTime seconds of real time.</summary>
         public static void Step(float deltaTime)
         {
+            List<Action> answers = nextFrame.ToList();
+            nextFrame.Clear();
+            answers.ForEach(a => a());
             if (sceneToLoad != null)
             {
                 LoadPendingScene();
@@ -105,6 +110,7 @@ namespace UnityEngine
             nextPressed.Clear();
             nextReleased.Clear();
             sceneToLoad = null;
+            nextFrame.Clear();
             fixedTimeLeft = 0f;
             Array.Clear(Physics2D.ignored, 0, Physics2D.ignored.Length);
             Time.timeScale = 1f;

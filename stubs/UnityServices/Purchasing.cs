@@ -1,5 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), the billing service: there is no store, so
-// Initialize reports the configured products (no price known, never bought), every purchase
+// Initialize reports the configured products on the next frame (no price known, never bought), every purchase
 // fails with PurchasingUnavailable and a restore reports failure. Nothing is ever paid.
 using System;
 using System.Collections;
@@ -135,7 +135,8 @@ namespace UnityEngine.Purchasing
     {
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            listener.OnInitialized(new StoreController(listener, builder.products.ConvertAll(d => new Product(d))), new ExtensionProvider());
+            // a store answers in the background: here on the next frame the Host runs
+            Host.nextFrame.Add(() => listener.OnInitialized(new StoreController(listener, builder.products.ConvertAll(d => new Product(d))), new ExtensionProvider()));
         }
 
         class StoreController : IStoreController
