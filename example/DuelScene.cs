@@ -143,6 +143,11 @@ public static class DuelScene
         Solid(goal1, 2f, 3f, true);
         GameObject goal2 = Make("Goal2", null, 14f, 1.5f, "Goal");
         Solid(goal2, 2f, 3f, true);
+        // the field is enclosed: each goal has a solid back, and a wall at each end stands on it
+        Solid(Make("Back", goal1, -1.25f, 0f, "Goal"), 0.5f, 3f);
+        Solid(Make("Back", goal2, 1.25f, 0f, "Goal"), 0.5f, 3f);
+        Solid(Make("Wall1", null, -16f, 103f), 2f, 200f);
+        Solid(Make("Wall2", null, 16f, 103f), 2f, 200f);
 
         GameObject music = Make("Music");
         Sounds(music, "Music", "Scored");

@@ -94,8 +94,6 @@ public static class Program
                 break;
             }
         }
-        output.WriteLine("Leaderboard " + new[] { "Easy", "Normal", "Hard" }[Global.Storage.Difficulty] + ": "
-            + new[] { Trollpants.CloudOnce.Leaderboards.Easy, Trollpants.CloudOnce.Leaderboards.Normal, Trollpants.CloudOnce.Leaderboards.Hard }[Global.Storage.Difficulty].LastScore);
         Host.Quit();
         output.WriteLine("Storage written: " + PlayerPrefs.GetString("Storage"));
     }
@@ -111,6 +109,8 @@ public static class Program
 
     public static void Main()
     {
+        // one seed for the game's random choices, so that the same keys play the same duel
+        UnityEngine.Random.InitState(1);
         Run(ReadInput(Console.In, Console.Out), Console.Out);
     }
 }

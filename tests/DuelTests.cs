@@ -10,7 +10,7 @@ public class DuelTests : GameTest
     {
         StringWriter output = new StringWriter();
         List<Program.KeyEvent> keys = Program.ReadInput(new StringReader("0.2 Space down\n0.3 Space up\nbad line\n"), output);
-        Program.Run(keys, output, 14f);
+        Program.Run(keys, output, 20f);
         string shown = output.ToString();
         Assert.Contains("line 3 skipped: bad line", shown);
         Assert.Contains("Ready", shown);
