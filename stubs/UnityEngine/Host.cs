@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop and its static services (Time, Input, Debug,
 // Application, QualitySettings, Screen, PlayerPrefs, SceneManager). Host is the engine's side:
 // the program that plays the engine (example/, tests) builds scenes and runs frames through it.
+// As in the engine, an exception thrown by a script's message method is logged and play goes on.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -311,7 +312,7 @@ namespace UnityEngine
                 }
                 catch (TargetInvocationException e)
                 {
-                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                    Debug.LogError(e.InnerException);
                 }
             }
         }
