@@ -74,6 +74,7 @@ public class AnimationLogic : MonoBehaviour
 
     private float endTimer = 0f;
     private float skipTimer = 0f;
+    private bool menuLoading = false;
 
     private void Start()
     {
@@ -163,7 +164,7 @@ public class AnimationLogic : MonoBehaviour
         if (Application.isShowingSplashScreen)
             return;
 
-        if(Input.touchCount > 0 || Input.anyKeyDown)
+        if(!menuLoading && (Input.touchCount > 0 || Input.anyKeyDown))
         {
             if (GoogleAnalyticsV4.instance)
             {
@@ -191,6 +192,7 @@ public class AnimationLogic : MonoBehaviour
 
             if(skipTimer <= 0)
             {
+                menuLoading = true;
                 WaitSpinner.Start("LoadMenu", "Loading Menu");
                 SceneManager.LoadSceneAsync("Main Menu");
             }
