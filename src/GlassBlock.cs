@@ -80,7 +80,8 @@ public class GlassBlock : MonoBehaviour {
 		if (!antiChain) {
 			antiChain = true;
 			foreach (GlassBlock neighbor in Neighbors) {
-				neighbor.NeighborCrack();
+				if (neighbor != null)
+					neighbor.NeighborCrack();
 			}
 		}
 		antiChain = false;
