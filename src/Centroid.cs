@@ -15,7 +15,7 @@ public static class Centroid
 		}
 		
 		float DTemp = 1 / (3 * temp);
-		area = temp;
+		area = Mathf.Abs(temp) / 2;
 		return new Vector2(ret.x * DTemp, ret.y * DTemp);
 	}
 }

@@ -71,6 +71,8 @@ public class Referee : MonoBehaviour {
 		// A negative x scale faces the sprite right.
 		if (!walkingLeft) {
 			transform.localScale = new Vector3(-1,1,1);
+		} else {
+			transform.localScale = new Vector3(1,1,1);
 		}
 	}
 	
