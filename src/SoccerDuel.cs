@@ -205,6 +205,8 @@ public class SoccerDuel : MonoBehaviour {
 	}
 
 	public void Scored(object goal) {
+		if (TimeLeft <= 0f)
+			return;
 		if(((GameObject)goal).name.Equals("Goal1"))
         {
 			score2++;

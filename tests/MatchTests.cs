@@ -143,10 +143,10 @@ public class MatchTests : GameTest
         SoccerDuel duel = StartDuel();
         Global.Storage.Difficulty = 2;
         duel.Ball.transform.position = new Vector3(-14f, 3.4f, 0f);
-        Host.Run(6f);
+        Host.Run(4.9f);
         Assert.Equal("0 - 1", duel.Score.text.Trim());
-        duel.TimeLeft = 1f;
-        Host.Run(1.1f);
+        duel.TimeLeft = 0.2f;
+        Host.Run(0.5f);
         Assert.True(duel.GameOver.activeSelf);
         Assert.Equal("0:00", duel.Clock.text);
         Assert.False(duel.Player1.GetComponent<SoccerPlayer>().AcceptInput);
@@ -154,6 +154,11 @@ public class MatchTests : GameTest
         Assert.Equal(-1, Trollpants.CloudOnce.Leaderboards.Hard.LastScore);
         Assert.Equal(easy, Trollpants.CloudOnce.Leaderboards.Easy.LastScore);
         Assert.Equal(normal, Trollpants.CloudOnce.Leaderboards.Normal.LastScore);
+        // a ball rolling in after the final whistle neither scores nor starts play again
+        duel.Ball.transform.position = new Vector3(14f, 3.4f, 0f);
+        Host.Run(6f);
+        Assert.Equal("0 - 1", duel.Score.text.Trim());
+        Assert.False(duel.Player1.GetComponent<SoccerPlayer>().AcceptInput);
 
         duel.Restart();
         Host.Step(Program.FrameTime);
