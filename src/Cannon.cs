@@ -17,6 +17,8 @@ public class Cannon : MonoBehaviour {
         }
     }
     void OnTriggerEnter2D(Collider2D collider) {
+        if (countDown > 0f)
+            return;
         shootingObject = collider.gameObject.GetComponent<Rigidbody2D>();
         if (shootingObject != null)
         {

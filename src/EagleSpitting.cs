@@ -25,7 +25,7 @@ public class EagleSpitting : MonoBehaviour {
 		// Speed along the path. For example, 10 units over a Duration of 2 gives 5.
 		unitsPerSecond = (End.position - start).magnitude / Duration;
 		backing = false;
-		nextSpit = SpitsPerSecond;
+		nextSpit = 1 / SpitsPerSecond;
 		
 		AudioSource[] AudioSources;
 		AudioSources = gameObject.GetComponents<AudioSource>();
@@ -49,7 +49,7 @@ public class EagleSpitting : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (backing) {
-			timer -= Time.deltaTime * unitsPerSecond;
+			timer -= Time.deltaTime;
 			if (timer < 0.0f) {
 				timer = 0.0f;
 				backing = false;
@@ -57,7 +57,7 @@ public class EagleSpitting : MonoBehaviour {
 			}
 		}
 		else {
-			timer += Time.deltaTime * unitsPerSecond;
+			timer += Time.deltaTime;
 			if (timer > Duration) {
 				if (pingPong) {
 					timer = Duration;
@@ -74,7 +74,7 @@ public class EagleSpitting : MonoBehaviour {
 		
 		transform.position = Vector2.Lerp(start, end, timer / Duration);
 		
-		nextSpit -= Time.fixedDeltaTime;
+		nextSpit -= Time.deltaTime;
 		if (nextSpit <= 0) {
 			// Adding the interval instead of resetting keeps the average rate when a frame
 			// overshoots.

@@ -138,7 +138,7 @@ public class Floating : MonoBehaviour {
 			}
 
 			// Then, move in the upward direction proportionally to how submerged they are.
-			forceFactor = Mathf.Pow(waterLevel - actionPoint.y, 2);
+			forceFactor = (waterLevel - actionPoint.y) * Mathf.Abs(waterLevel - actionPoint.y);
 			if (forceFactor > 0)
 			{
 				//floatingForce is kept to display in gizmos

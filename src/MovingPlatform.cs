@@ -5,14 +5,15 @@ public class MovingPlatform : MonoBehaviour {
 	public Transform start, end;
 	public float duration, Delay, FixedSpeed;
 	public bool pingPong=true;
-	float unitsPerSecond;
+	float unitsPerSecond, length;
 	float timer, waiting;
 	bool backing;
 
 	// Use this for initialization
 	void Start () {
 		transform.position = start.position;
-		unitsPerSecond = (end.position - start.position).magnitude/duration;
+		length = (end.position - start.position).magnitude;
+		unitsPerSecond = length/duration;
 		if (FixedSpeed > 0) {
 			unitsPerSecond = FixedSpeed;
 		}
@@ -38,9 +39,9 @@ public class MovingPlatform : MonoBehaviour {
 			}
 			else {
 				timer += Time.fixedDeltaTime*unitsPerSecond;
-				if (timer > duration) {
+				if (timer > length) {
 					if (pingPong) {
-						timer = duration;
+						timer = length;
 						backing = true;
 					}
 					else {
@@ -52,6 +53,6 @@ public class MovingPlatform : MonoBehaviour {
 			}
 		}
 		//Make it move such that it's now were it should be. This way the player moves along.
-		GetComponent<Rigidbody2D>().velocity = (Vector2.Lerp(start.position, end.position, timer/duration) - (Vector2)transform.position)/Time.fixedDeltaTime;
+		GetComponent<Rigidbody2D>().velocity = (Vector2.Lerp(start.position, end.position, timer/length) - (Vector2)transform.position)/Time.fixedDeltaTime;
 	}
 }

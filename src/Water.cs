@@ -46,17 +46,16 @@ public class Water : MonoBehaviour {
         GameObject other = collider.gameObject;
         if (other.CompareTag("Ball")) {
             FloatingBall = other.GetComponent<SoccerBall>();
+            float fallSpeed = other.GetComponent<Rigidbody2D>().velocity.y;
             other.GetComponent<Rigidbody2D>().velocity = new Vector2(other.GetComponent<Rigidbody2D>().velocity.x * 0.5f, 0);
             if (FloatingBall.InWater == null) {
                 this.particles.transform.position = new Vector2(other.transform.position.x, this.transform.position.y + 0.15f);
                 Rigidbody2D vel = this.particles.gameObject.GetComponent<Rigidbody2D>();
                 vel.velocity = new Vector2(other.GetComponent<Rigidbody2D>().velocity.x * 10, 0);
-                this.particles.Emit((int)(Mathf.Abs(other.GetComponent<Rigidbody2D>().velocity.y) * 200));
+                this.particles.Emit((int)(Mathf.Abs(fallSpeed) * 200));
                 smallSplashSound.volume = 0.8f;
                 smallSplashSound.Play();
-                if(floatingTime < 0) {
-                    floatingTime = 0;
-                }
+                floatingTime = 0;
             } else if (FloatingBall.InWater != this) {
                 FloatingBall.InWater.FloatingBall = null;
             }
@@ -89,7 +88,7 @@ public class Water : MonoBehaviour {
     }
 
     void FixedUpdate() {
-        if (FloatingBall != null) {
+        if (FloatingBall != null || floatingTime >= 1f) {
             float oldTime = floatingTime;
             floatingTime += Time.fixedDeltaTime;
             if (floatingTime >= 0.5f && floatingTime < 1f) {
@@ -130,7 +129,7 @@ public class Water : MonoBehaviour {
 
 
 
-        if (FloatingBall == null) {
+        if (FloatingBall == null && floatingTime < 1f) {
             Shark.transform.position = SharkStart;
         }
     }
@@ -146,7 +145,7 @@ public class WaterBody
         parts = new List<Water>();
         parts.Add(starter);
         parts.AddRange(starter.LinkedWater);
-        float halfsize = starter.GetComponent<BoxCollider2D>().size.x;
+        float halfsize = starter.GetComponent<BoxCollider2D>().size.x / 2;
         minX = starter.transform.position.x - halfsize;
         maxX = starter.transform.position.x + halfsize;
 

@@ -352,10 +352,28 @@ public class WorldTests : GameTest
         Rigidbody2D crate = Box<Rigidbody2D>("Crate", 6f, 3f);
         crate.gameObject.layer = 10;
         crate.gameObject.AddComponent<Floating>();
+        // a float in the water's trigger but wholly above the waterline (1.3) gets no lift
+        GameObject buoyObject = Make("Buoy", null, 4.7f, 1.6f);
+        buoyObject.AddComponent<CircleCollider2D>().radius = 0.25f;
+        Rigidbody2D buoy = buoyObject.AddComponent<Floating>().rb;
+        buoy.gravityScale = 0f;
         Host.Run(0.7f);
         Assert.True(ball.InWater == water && water.Shark.transform.position.y > -1f);
-        Host.Run(2f);
+        Assert.True(water.WaterBody.MinX == 3f && water.WaterBody.Width == 4f && buoy.velocity.y == 0f);
+        Host.Run(0.5f);
+        // the shark has bitten and sinks back, then idles at its start
+        Assert.True(water.Shark.transform.position.y > -1f && !ball.GetComponent<Collider2D>().enabled);
+        Host.Run(1.5f);
         Assert.True(ball == null && water.Shark.transform.position == new Vector3(5f, -1f, 0f));
+        Assert.True(water.Shark.GetComponent<SimpleSpriteAnimator>().Playing("idle"));
+        // a ball that leaves the water and comes back waits the whole second again
+        SoccerBall next = Ball(4f, 1f);
+        Host.Run(0.9f);
+        next.transform.position = new Vector3(0f, 5f, 0f);
+        Host.Run(0.1f);
+        next.transform.position = new Vector3(4f, 1f, 0f);
+        Host.Run(0.5f);
+        Assert.True(next.InWater == water && next.GetComponent<Collider2D>().enabled);
         Assert.InRange(crate.transform.position.y, 1f, 1.3f);
         Hold(KeyCode.RightArrow, 1.5f);
         Assert.Equal(1, Global.NumberOfDeaths);
@@ -390,7 +408,10 @@ public class WorldTests : GameTest
         Assert.True(mower.Driving && !mower.Back && mower.transform.position.x < 0f);
         Host.Run(0.5f);
         Assert.True(mower.Back && !eaten.GetComponent<Collider2D>().enabled);
-        Host.Run(1.2f);
+        Host.Run(0.2f);
+        // a collider with no body of its own entering while the ball waits in the cannon changes nothing
+        Make("Stick", Body<Rigidbody2D>("Holder", 12f, 5f).gameObject).AddComponent<BoxCollider2D>();
+        Host.Run(1f);
         Assert.True(!mower.Driving && mower.transform.position.x == 0f && eaten == null);
         Assert.Equal(35.36f, shot.velocity.x, 2);
         Assert.True(shot.transform.position.x > 20f && shot.transform.position.y > 10f);
@@ -411,11 +432,14 @@ public class WorldTests : GameTest
         parrot.gravityScale = 0f;
         parrot.gameObject.AddComponent<Parrot>().Range = new Vector2(2f, 1f);
         Random.InitState(3);
-        Host.Run(1.4f, 0.02f);
-        Assert.InRange(eagle.transform.position.x, 2.2f, 2.8f);
-        Assert.True(eagle.transform.localScale.x == -1f && GameObject.Find("Spit(Clone)") == null);
-        Host.Run(1.2f, 0.02f);
-        Assert.Equal(new[] { -6f, 6f }, Object.FindObjectsOfType<Rigidbody2D>().Where(b => b.name == "Spit(Clone)").Select(b => (float)System.Math.Round(b.velocity.x)));
+        // 20 frames a second: the eagle takes its Duration over the path, and spits every 1/1.5 s from the start
+        Host.Run(1.4f, 0.05f);
+        Assert.InRange(eagle.transform.position.x, 2.7f, 2.9f);
+        Assert.True(eagle.transform.localScale.x == 1f);
+        Assert.Equal(2, Object.FindObjectsOfType<Rigidbody2D>().Count(b => b.name == "Spit(Clone)"));
+        Host.Run(1.35f, 0.05f);
+        Assert.InRange(eagle.transform.position.x, 2.5f, 2.75f);
+        Assert.Equal(new[] { -6f, 6f, 6f, 6f }, Object.FindObjectsOfType<Rigidbody2D>().Where(b => b.name == "Spit(Clone)").Select(b => (float)System.Math.Round(b.velocity.x)).OrderBy(v => v));
         for (int i = 0; i < 100; i++)
         {
             Host.Run(0.2f, 0.1f);
@@ -433,7 +457,7 @@ public class WorldTests : GameTest
         platform.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2f, 0.4f);
         platform.start = Make("From").transform;
         platform.end = Make("To", null, 4f).transform;
-        platform.duration = 2f;
+        platform.duration = 1f;
         platform.Delay = 0.5f;
         Ball(-5f, 3f);
         TriggerButton button = Box<TriggerButton>("Button", -5f, 0.25f), flip = Make("Flip").AddComponent<TriggerButton>();
