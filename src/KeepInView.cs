@@ -18,8 +18,8 @@ public class KeepInView : MonoBehaviour {
 	}
 	
 	private void OnTriggerExit2D(Collider2D collider) {
-		if (collider.CompareTag("Player")) {
-			// Leaving any zone clears the override, even while the player is still inside another.
+		if (collider.CompareTag("Player") && cam.Override == this) {
+			// Leaving a zone that no longer overrides (a later one was entered) changes nothing.
 			cam.Override = null;
 		}
 	}

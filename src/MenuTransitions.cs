@@ -160,9 +160,13 @@ public class MenuTransitions : MonoBehaviour
 	}
 	public void Clear()
 	{
-		breadcrumbs.Clear();
-		currentMenu = Menus[0].name;
-		SlideBack(currentMenu);
+		if (transition == 1f) {
+			breadcrumbs.Clear();
+			if (currentMenu != Menus[0].name) {
+				currentMenu = Menus[0].name;
+				SlideBack(currentMenu);
+			}
+		}
 	}
 	
 	public static float EaseInOut(float time, float start, float delta, float duration)
@@ -240,7 +244,7 @@ public class MenuTransitions : MonoBehaviour
 					transAxis = MainCamera.transform.right;
 					break;
 				case TransitionType.SPIN_UP:
-					transAngle = -60;
+					transAngle = 60;
 					transPivot = MainCanvas.transform.position + MainCamera.transform.forward * (height / 2) * Mathf.Sqrt(3);
 					transAxis = MainCamera.transform.right;
 					break;
@@ -255,7 +259,7 @@ public class MenuTransitions : MonoBehaviour
 					transAxis = MainCamera.transform.right;
 					break;
 				case TransitionType.SPIN_DOWN:
-					transAngle = 60;
+					transAngle = -60;
 					transPivot = MainCanvas.transform.position + MainCamera.transform.forward * (height / 2) * Mathf.Sqrt(3);
 					transAxis = MainCamera.transform.right;
 					break;

@@ -39,9 +39,9 @@ public class UIDialog : MonoBehaviour
 
     public static void Queue(string title, string text, bool showCancelButton = false, Action<bool> confirmCallback = null)
     {
-        // ReferenceEquals bypasses Unity's null overload, so a destroyed but still referenced
-        // instance is not recreated.
-        if (object.ReferenceEquals(instance, null))
+        // Unity's null check also counts a destroyed instance (e.g. after a scene change), so a
+        // new dialog is made for it.
+        if (instance == null)
         {
             // Awake runs inside Instantiate, so messageQueue exists before DoQueue below.
             GameObject dialogObject = Instantiate(Resources.Load<GameObject>("UIDialog"));

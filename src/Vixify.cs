@@ -21,6 +21,8 @@ public class Vixify : MonoBehaviour {
 	public Sprite[] TopSprites;
 
 	void Start () {
+		// Without a top sprite the sides take the sprite's own colours.
+		UseTopTexture = UseTopTexture && TopSprites.Length > 0;
 		spr = GetComponent<SpriteRenderer>();
 		sprAnim = GetComponent<SimpleSpriteAnimator>();
 		depthFrames = new Dictionary<string, GameObject>();
@@ -36,10 +38,12 @@ public class Vixify : MonoBehaviour {
 		} else {
 			allSprites.Add( spr.sprite.name, spr.sprite );
 		}
+		Sprite shown = spr.sprite;
 		foreach( string name in allSprites.Keys ) {
 			VixifySprite( name );
 		}
-		SwitchSprite( spr.sprite.name );
+		spr.sprite = shown;
+		SwitchSprite( shown.name );
 	}
 
 	void VixifySprite( string spriteName ) {

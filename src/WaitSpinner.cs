@@ -45,7 +45,7 @@ public class WaitSpinner : MonoBehaviour
 	}
 
 	public static void Start(string activityId, string label) {
-	    if (object.ReferenceEquals(instance, null))
+	    if (instance == null)
 	    {
 	        GameObject spinnerObject = Instantiate(Resources.Load<GameObject>("WaitSpinner"));
 	        if (spinnerObject != null)

@@ -54,17 +54,29 @@ public class PresentationTests : GameTest
         Assert.Same(p1, ball.Possessor.transform);
         Assert.Equal(-10f, cam.position.z, 1);
 
-        KeepInView zone = null;
-        Host.Build(() =>
+        System.Func<float, float, KeepInView> makeZone = (x, width) =>
         {
-            GameObject go = DuelScene.Make("Zone", null, 12f, 1f);
-            go.transform.localScale = new Vector3(4f, 2f, 1f);
-            go.AddComponent<BoxCollider2D>().isTrigger = true;
-            zone = go.AddComponent<KeepInView>();
-        });
+            KeepInView made = null;
+            Host.Build(() =>
+            {
+                GameObject go = DuelScene.Make("Zone", null, x, 1f);
+                go.transform.localScale = new Vector3(width, 2f, 1f);
+                go.AddComponent<BoxCollider2D>().isTrigger = true;
+                made = go.AddComponent<KeepInView>();
+            });
+            return made;
+        };
+        KeepInView zone = makeZone(12f, 4f);
         Host.Run(3f);
         Assert.Same(zone, tracker.Override);
         Assert.InRange(cam.position.x, 11.9f, 12.1f);
+
+        // the zone entered last keeps the camera when the player leaves the first one but stays in it
+        KeepInView wide = makeZone(8f, 12f);
+        Host.Run(0.1f);
+        p1.position = new Vector3(6f, 0.6f, 0f);
+        Host.Run(0.1f);
+        Assert.Same(wide, tracker.Override);
 
         p1.position = new Vector3(0f, 0.6f, 0f);
         Host.Run(3f);
@@ -179,6 +191,7 @@ public class PresentationTests : GameTest
         px[0] = px[2] = px[3] = px[6] = px[7] = new Color32(9, 9, 9, 255);
         tex.SetPixels32(px);
         SimpleSpriteAnimator anim = null;
+        Vixify topless = null;
         Host.Build(() =>
         {
             GameObject go = DuelScene.Make("Brick");
@@ -186,6 +199,12 @@ public class PresentationTests : GameTest
             anim.animation1_Sprites = Frames("dot", 1, tex);
             anim.animation2_Sprites = Frames("block", 1, tex, 2f);
             go.AddComponent<Vixify>();
+            // the top texture asked for with no top sprite: the sides keep the sprite's colours
+            GameObject plain = DuelScene.Make("Plain");
+            plain.AddComponent<SpriteRenderer>().sprite = Frames("dot", 1, tex)[0];
+            topless = plain.AddComponent<Vixify>();
+            topless.UseTopTexture = true;
+            topless.TopSprites = new Sprite[0];
         });
         Host.Step(0.11f);
         List<MeshFilter> frames = anim.transform.Cast<Transform>().Select(t => t.GetComponent<MeshFilter>()).ToList();
@@ -196,6 +215,7 @@ public class PresentationTests : GameTest
         Assert.Equal(1f, dot.mesh.vertices.Max(v => v.z));
         Assert.All(block.mesh.colors32, c => Assert.Equal(9, c.r));
         Assert.True(dot.gameObject.activeSelf && !block.gameObject.activeSelf);
+        Assert.Equal(16, topless.VixObject.GetComponent<MeshFilter>().mesh.colors32.Length);
 
         anim.Play("hit");
         Host.Step(0.1f);
@@ -265,9 +285,16 @@ public class PresentationTests : GameTest
 
         Tap(KeyCode.Escape);
         Assert.Equal("OptionsMenu", MenuTransitions.Current);
+        // a clear while a transition runs is ignored, as the other moves are
+        MenuTransitions.DoClear();
+        Assert.Equal("OptionsMenu", MenuTransitions.Current);
         Host.Run(0.6f);
         MenuTransitions.DoClear();
         Assert.Equal("MainMenu", MenuTransitions.Current);
+        Host.Run(0.6f);
+        Assert.Equal("100", shown());
+        // on the first menu a clear leaves it shown
+        MenuTransitions.DoClear();
         Host.Run(0.6f);
         Assert.Equal("100", shown());
         // quitting saves the prefs to their file
@@ -331,6 +358,12 @@ public class PresentationTests : GameTest
         Assert.Equal("011", buttons());
         dialog.Confirm(false);
         Assert.False(answer.Value || dialog.DialogPanel.gameObject.activeSelf);
+
+        // a scene change destroys the dialog; the next message brings up a new one
+        Load("Main Menu");
+        UIDialog.Queue("Again", "Third");
+        Host.Step(Program.FrameTime);
+        Assert.Equal("Third", Find<UIDialog>().Text.text);
     }
 
     [Fact]
@@ -351,6 +384,12 @@ public class PresentationTests : GameTest
         WaitSpinner.End("save");
         Host.Step(Program.FrameTime);
         Assert.False(spinner.SpinnerPanel.gameObject.activeSelf);
+
+        // a scene change destroys the spinner; the next activity brings up a new one
+        Load("Main Menu");
+        WaitSpinner.Start("duel", "Starting");
+        Host.Step(Program.FrameTime);
+        Assert.Equal("- Starting\n", Find<WaitSpinner>().activityText.text);
     }
 
     [Fact]
