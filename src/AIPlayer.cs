@@ -158,16 +158,16 @@ public class AIPlayer : SoccerPlayer, TriggerListener
 
         if (defendGoal == null || attackGoal == null)
         {
-            GameObject[] hmm = GameObject.FindGameObjectsWithTag("Goal");
-            foreach (GameObject obj in hmm)
+            GameObject[] goals = GameObject.FindGameObjectsWithTag("Goal");
+            foreach (GameObject goal in goals)
             {
-                if (obj.name == "OwnGoal" || obj.name == "Goal1")
+                if (goal.name == "OwnGoal" || goal.name == "Goal1")
                 {
-                    attackGoal = obj;
+                    attackGoal = goal;
                 }
-                else if (obj.name == "Goal" || obj.name == "Goal2")
+                else if (goal.name == "Goal" || goal.name == "Goal2")
                 {
-                    defendGoal = obj;
+                    defendGoal = goal;
                 }
             }
         }
@@ -236,13 +236,13 @@ public class AIPlayer : SoccerPlayer, TriggerListener
         }
 
         if (playersInRange.Count > 0) {
-            float cmp = float.PositiveInfinity;
+            float closest = float.PositiveInfinity;
             closestOpponent = null;
-            foreach (SoccerPlayer ai in playersInRange) {
-                float cur = Mathf.Abs(ai.transform.position.x - transform.position.x);
-                if (cur < cmp) {
-                    closestOpponent = ai;
-                    cmp = cur;
+            foreach (SoccerPlayer player in playersInRange) {
+                float dist = Mathf.Abs(player.transform.position.x - transform.position.x);
+                if (dist < closest) {
+                    closestOpponent = player;
+                    closest = dist;
                 }
             }
         }
@@ -885,12 +885,12 @@ public class AIPlayer : SoccerPlayer, TriggerListener
         float closest = Single.MaxValue;
         float dist;
         SoccerPlayer passTarget = null;
-        foreach (SoccerPlayer opponent in passRangePlayers)
+        foreach (SoccerPlayer teammate in passRangePlayers)
         {
-            dist = (transform.position.x - opponent.transform.position.x);
+            dist = (transform.position.x - teammate.transform.position.x);
             if (dist > 0 && dist < closest)
             {
-                passTarget = opponent;
+                passTarget = teammate;
                 closest = dist;
             }
         }
@@ -1012,10 +1012,10 @@ public class AIPlayer : SoccerPlayer, TriggerListener
         bool friendly = IsTeammate(other);
         if (detector == DetectRange)
         {
-            SoccerPlayer ai = other.GetComponent<SoccerPlayer>();
-            if (enemy && !playersInRange.Contains(ai))
+            SoccerPlayer player = other.GetComponent<SoccerPlayer>();
+            if (enemy && !playersInRange.Contains(player))
             {
-                playersInRange.Add(ai);
+                playersInRange.Add(player);
             }
             if (ballInRange == null && other.CompareTag("Ball"))
             {
@@ -1088,10 +1088,10 @@ public class AIPlayer : SoccerPlayer, TriggerListener
         GameObject other = collider.gameObject;
         if (detector == DetectRange)
         {
-            SoccerPlayer ai = other.GetComponent<SoccerPlayer>();
-            if (ai != null && playersInRange.Contains(ai))
+            SoccerPlayer player = other.GetComponent<SoccerPlayer>();
+            if (player != null && playersInRange.Contains(player))
             {
-                playersInRange.Remove(ai);
+                playersInRange.Remove(player);
             }
             if (ballInRange == other)
             {

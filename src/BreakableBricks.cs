@@ -15,15 +15,15 @@ public class BreakableBricks : MonoBehaviour {
         variation = Mathf.FloorToInt(Random.value * Cracked.Length);
         BreakableBricks bricks;
         int count = 0;
-        var kenny = Physics2D.OverlapCircleAll(transform.position, 1f);
-        foreach(Collider2D coll in kenny) {
+        var nearby = Physics2D.OverlapCircleAll(transform.position, 1f);
+        foreach(Collider2D coll in nearby) {
             if(coll.GetComponent<BreakableBricks>() != null && coll.gameObject != gameObject) {
                 count++;
             }
         }
         Neighbors = new BreakableBricks[count];
         count = 0;
-        foreach (Collider2D coll in kenny)
+        foreach (Collider2D coll in nearby)
         {
             bricks = coll.GetComponent<BreakableBricks>();
             if (bricks != null && coll.gameObject != gameObject)

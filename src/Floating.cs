@@ -88,8 +88,8 @@ public class Floating : MonoBehaviour {
 			}
 			else if (pc != null) {
 				foreach (Vector2 point in pc.points) {
-					Vector4 worldPoint = new Vector4(point.x, point.y, 0.0f, 1.0f);
-					Vector2 pointWorld = transform.localToWorldMatrix * worldPoint;
+					Vector4 localPoint = new Vector4(point.x, point.y, 0.0f, 1.0f);
+					Vector2 pointWorld = transform.localToWorldMatrix * localPoint;
 					if (pointWorld.y < waterLevel) {
 						UnderwaterPoints.Add(pointWorld);
 					}

@@ -115,14 +115,14 @@ public class Global : MonoBehaviour
         {
             ClearOpponents();
         }
-        int nn = -1;
-        while (nn < 0 || nn >= OpponentsHad.Length || nn == Storage.PlayNation || nn == CurrentOpponent || OpponentsHad[nn])
+        int newOpponent = -1;
+        while (newOpponent < 0 || newOpponent >= OpponentsHad.Length || newOpponent == Storage.PlayNation || newOpponent == CurrentOpponent || OpponentsHad[newOpponent])
         {
-            nn = (int)(UnityEngine.Random.value * OpponentsHad.Length);
+            newOpponent = (int)(UnityEngine.Random.value * OpponentsHad.Length);
         }
-        OpponentsHad[nn] = true;
+        OpponentsHad[newOpponent] = true;
         OpponentsLeft--;
-        CurrentOpponent = nn;
+        CurrentOpponent = newOpponent;
     }
 
     public static void NextLanguage()
@@ -166,10 +166,10 @@ public class Global : MonoBehaviour
             {
                 instance.Music.volume = Storage.Music * 0.7f * (paused ? 0.33f : 1f);
             }
-            PauseMenu obj = GameObject.FindObjectOfType<PauseMenu>();
-            if (obj != null)
+            PauseMenu pauseMenu = GameObject.FindObjectOfType<PauseMenu>();
+            if (pauseMenu != null)
             {
-                obj.Menu.SetActive(value);
+                pauseMenu.Menu.SetActive(value);
             }
 
             InControlManager inControl = FindObjectOfType<InControlManager>();
@@ -442,10 +442,10 @@ public class Global : MonoBehaviour
         }
         AudioListener.volume = (float)Storage.Sound;
         XmlSerializer serializer = new XmlSerializer(typeof(Data));
-        var sz = new System.IO.StringWriter();
-        serializer.Serialize(sz, Storage);
-        PlayerPrefs.SetString("Storage", sz.ToString());
-        sz.Close();
+        var writer = new System.IO.StringWriter();
+        serializer.Serialize(writer, Storage);
+        PlayerPrefs.SetString("Storage", writer.ToString());
+        writer.Close();
     }
 
     public static void ResetAll()
@@ -461,9 +461,9 @@ public class Global : MonoBehaviour
         if (PlayerPrefs.HasKey("Storage"))
         {
             XmlSerializer serializer = new XmlSerializer(typeof(Data));
-            var sz = new System.IO.StringReader(PlayerPrefs.GetString("Storage"));
-            Storage = (Data)serializer.Deserialize(sz);
-            sz.Close();
+            var reader = new System.IO.StringReader(PlayerPrefs.GetString("Storage"));
+            Storage = (Data)serializer.Deserialize(reader);
+            reader.Close();
             if (Music != null)
             {
                 Music.volume = Storage.Music * 0.7f;

@@ -175,9 +175,9 @@ public class HumanPlayer : SoccerPlayer {
 			if (overrider != null) location = overrider.position;
 
 			location.y = MainCamera.transform.position.y + 7;
-			BallContainer ball = ((GameObject) Instantiate(Container, location, Quaternion.identity)).GetComponent<BallContainer>();
+			BallContainer container = ((GameObject) Instantiate(Container, location, Quaternion.identity)).GetComponent<BallContainer>();
 			location.y = overrider == null ? 0.5f : overrider.position.y;
-			ball.SetLandLocation(location);	
+			container.SetLandLocation(location);	
 			cups = 0;
 		}
 	}

@@ -43,16 +43,16 @@ public class Lawnmower : MonoBehaviour, TriggerListener {
 	}
 	
 	void OnCollisionEnter2D(Collision2D collision) {
-		GameObject collider = collision.gameObject;
+		GameObject other = collision.gameObject;
 		// Prevent lawnmower getting vacuumed into power box
-		if ((transform.position.x - collider.transform.position.x) * transform.localScale.x > 0) {
+		if ((transform.position.x - other.transform.position.x) * transform.localScale.x > 0) {
 			Debug.Log("Bang!");
 			SoccerPlayer PlayerScript = null;
 			// Hits count for a ball itself or for a player who holds one.
-			SoccerBall BallScript = collider.GetComponent<SoccerBall>();
+			SoccerBall BallScript = other.GetComponent<SoccerBall>();
 			if (BallScript == null) {
 				// poor thing out there was minding his own business...
-				PlayerScript = collider.GetComponent<SoccerPlayer>();
+				PlayerScript = other.GetComponent<SoccerPlayer>();
 				if (PlayerScript != null) {
 					BallScript = PlayerScript.Ball;
 				}

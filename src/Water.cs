@@ -50,8 +50,8 @@ public class Water : MonoBehaviour {
             other.GetComponent<Rigidbody2D>().velocity = new Vector2(other.GetComponent<Rigidbody2D>().velocity.x * 0.5f, 0);
             if (FloatingBall.InWater == null) {
                 this.particles.transform.position = new Vector2(other.transform.position.x, this.transform.position.y + 0.15f);
-                Rigidbody2D vel = this.particles.gameObject.GetComponent<Rigidbody2D>();
-                vel.velocity = new Vector2(other.GetComponent<Rigidbody2D>().velocity.x * 10, 0);
+                Rigidbody2D rb = this.particles.gameObject.GetComponent<Rigidbody2D>();
+                rb.velocity = new Vector2(other.GetComponent<Rigidbody2D>().velocity.x * 10, 0);
                 this.particles.Emit((int)(Mathf.Abs(fallSpeed) * 200));
                 smallSplashSound.volume = 0.8f;
                 smallSplashSound.Play();
