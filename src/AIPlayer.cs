@@ -340,7 +340,7 @@ public class AIPlayer : SoccerPlayer, TriggerListener
                 else {
                     moveInput = 0;
                 }
-                randomInput = 0.5f + ((float)UnityEngine.Random.value) * 2.0f;
+                randomInput = 0.5f + UnityEngine.Random.value * 2.0f;
             }
         }
 

@@ -27,8 +27,7 @@ public class EagleSpitting : MonoBehaviour {
 		backing = false;
 		nextSpit = 1 / SpitsPerSecond;
 		
-		AudioSource[] AudioSources;
-		AudioSources = gameObject.GetComponents<AudioSource>();
+		AudioSource[] AudioSources = gameObject.GetComponents<AudioSource>();
 		
 		foreach (AudioSource a in AudioSources) {
 			if (a.clip.name == "Spit") {

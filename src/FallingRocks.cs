@@ -22,8 +22,7 @@ public class FallingRocks : MonoBehaviour {
 	}
 	void OnTriggerEnter2D(Collider2D collider) {
 		if (!fallen) {
-			GameObject other;
-			other = collider.gameObject;
+			GameObject other = collider.gameObject;
 			if (other.CompareTag("Player")) {
 				GetComponent<Rigidbody2D>().isKinematic = false;
 				fallen = true;
@@ -32,8 +31,7 @@ public class FallingRocks : MonoBehaviour {
 		}
 	}
 	void OnCollisionEnter2D(Collision2D collision) {
-		GameObject other;
-		other = collision.gameObject;
+		GameObject other = collision.gameObject;
 		if (!landed) {
 			if (other.layer == 9) {
 				GetComponent<Rigidbody2D>().isKinematic = true;

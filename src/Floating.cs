@@ -103,7 +103,7 @@ public class Floating : MonoBehaviour {
 				foreach (Vector2 point in UnderwaterPoints) {
 					average += point;
 				}
-				average /= (float)UnderwaterPoints.Count;
+				average /= UnderwaterPoints.Count;
 
 				Dictionary<int, float> Unsorted = new Dictionary<int, float>();
 				float angle;

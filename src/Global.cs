@@ -411,8 +411,7 @@ public class Global : MonoBehaviour
     {
         if(LastCommittedLanguage != Storage.Language)
         {
-            string myEvent = "Language";
-            Analytics.CustomEvent(myEvent, new Dictionary<string, object>()
+            Analytics.CustomEvent("Language", new Dictionary<string, object>()
                                   {
                                       { "new", Storage.Language },
                                       { "old", LastCommittedLanguage }
@@ -440,7 +439,7 @@ public class Global : MonoBehaviour
         {
             Music.volume = Storage.Music * 0.7f;
         }
-        AudioListener.volume = (float)Storage.Sound;
+        AudioListener.volume = Storage.Sound;
         XmlSerializer serializer = new XmlSerializer(typeof(Data));
         var writer = new System.IO.StringWriter();
         serializer.Serialize(writer, Storage);
@@ -468,7 +467,7 @@ public class Global : MonoBehaviour
             {
                 Music.volume = Storage.Music * 0.7f;
             }
-            AudioListener.volume = (float)Storage.Sound;
+            AudioListener.volume = Storage.Sound;
         }
         else
         {

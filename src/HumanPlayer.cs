@@ -190,8 +190,7 @@ public class HumanPlayer : SoccerPlayer {
 			Global.Storage.Croissants[Global.CurrentLevel]++;
 			Global.Storage.CroissantGone[Global.CurrentLevel*3+croissantID]=true;
 			Debug.Log("Got Croissant " + Global.CurrentLevel + ", " + croissantID);
-			string action = "Got a Croissant";
-			Analytics.CustomEvent(action, new Dictionary<string, object>
+			Analytics.CustomEvent("Got a Croissant", new Dictionary<string, object>
 		    {
 		        { "levelId", Global.CurrentLevel },
 		        { "levelName", SceneManager.GetActiveScene().name },
@@ -278,7 +277,7 @@ public class HumanPlayer : SoccerPlayer {
 
 	public void Kill(bool shout) {
 		if (died == 0 && shout) fallenSound.Play();
-		died = 3*1f;
+		died = 3f;
 		AcceptInput = false;
 		if (Ball != null) {
 			Debug.Log("Byeball!");

@@ -16,8 +16,7 @@ public class Lawnmower : MonoBehaviour, TriggerListener {
 		animator = GetComponent<SimpleSpriteAnimator>();
 		animator.Play("idle");
 		
-		AudioSource[] AudioSources;
-		AudioSources = gameObject.GetComponents<AudioSource>();
+		AudioSource[] AudioSources = gameObject.GetComponents<AudioSource>();
 		
 		foreach (AudioSource a in AudioSources) {
 			if (a.clip.name == "Lawnmower") {

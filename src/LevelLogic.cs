@@ -56,8 +56,7 @@ public class LevelLogic : MonoBehaviour {
         Global.NumberOfRestarts = 0;
         Global.NumberOfDeaths = 0;
 
-        string myEvent = "Level Start";
-        Analytics.CustomEvent(myEvent, new Dictionary<string, object>()
+        Analytics.CustomEvent("Level Start", new Dictionary<string, object>()
                               {
                                   { "levelId", Global.CurrentLevel },
                                   { "levelName", SceneManager.GetActiveScene().name },
@@ -81,8 +80,7 @@ public class LevelLogic : MonoBehaviour {
     {
         mainMusic.Stop();
         scoreMusic.Play();
-        string myEvent = "Level Finished";
-        Analytics.CustomEvent(myEvent, new Dictionary<string, object>()
+        Analytics.CustomEvent("Level Finished", new Dictionary<string, object>()
                               { //Game success ratio per level
                                   { "levelId", Global.CurrentLevel },
                                   { "levelName", SceneManager.GetActiveScene().name },

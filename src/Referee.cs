@@ -18,8 +18,7 @@ public class Referee : MonoBehaviour {
 	
 	void Awake () {
 		Global.Referee = this;
-		AudioSource[] AudioSources;
-		AudioSources = gameObject.GetComponents<AudioSource>();
+		AudioSource[] AudioSources = gameObject.GetComponents<AudioSource>();
 		 
 		foreach (AudioSource a in AudioSources) {
 			if (a.clip.name == "Referee") {

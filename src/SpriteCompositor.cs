@@ -3,10 +3,6 @@ using System.Collections.Generic;
 
 public class SpriteCompositor : MonoBehaviour
 {
-    public SpriteCompositor()
-    {
-    }
-
     private static Color[] find = {
         Color.white, new Color(1f, 1f, 0f), Color.red, Color.green, Color.cyan
     };

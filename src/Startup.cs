@@ -3,10 +3,6 @@ using UnityEngine.SocialPlatforms.GameCenter;
 
 public class Startup : MonoBehaviour
 {
-	public Startup()
-	{
-	}
-	
 	void Awake()
 	{
 		GameCenterPlatform.ShowDefaultAchievementCompletionBanner(true);

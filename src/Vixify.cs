@@ -54,7 +54,7 @@ public class Vixify : MonoBehaviour {
 		uvs = new List<Vector2>();
 		vcount = 0;
 		Sprite sprite = allSprites[spriteName];
-		VixObject = (GameObject)Instantiate( (GameObject)Resources.Load( "VixObject" + (UseTopTexture ? "Texture" : "") ) );
+		VixObject = Instantiate( (GameObject)Resources.Load( "VixObject" + (UseTopTexture ? "Texture" : "") ) );
 		Vector3 vs = VixObject.transform.localScale;
 		VixObject.transform.parent = transform;
 		VixObject.transform.localPosition = Vector3.zero;
@@ -107,8 +107,8 @@ public class Vixify : MonoBehaviour {
 							Rect sourceUV = TopSprites[0].textureRect;
 							float w = TopSprites[0].texture.width;
 							float h = TopSprites[0].texture.height;
-							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)y / (float)height)) / w, sourceUV.yMin / h ) );
-							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)y / (float)height)) / w, sourceUV.yMax / h ) );
+							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)y / height)) / w, sourceUV.yMin / h ) );
+							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)y / height)) / w, sourceUV.yMax / h ) );
 							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)(y+1) / height)) / w, sourceUV.yMin / h ) );
 							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)(y+1) / height)) / w, sourceUV.yMax / h ) );
 						}
@@ -123,9 +123,9 @@ public class Vixify : MonoBehaviour {
 							Rect sourceUV = TopSprites[0].textureRect;
 							float w = TopSprites[0].texture.width;
 							float h = TopSprites[0].texture.height;
-							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)y / (float)height)) / w, sourceUV.yMin / h ) );
+							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)y / height)) / w, sourceUV.yMin / h ) );
 							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)(y+1) / height)) / w, sourceUV.yMin / h ) );
-							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)y / (float)height)) / w, sourceUV.yMax / h ) );
+							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)y / height)) / w, sourceUV.yMax / h ) );
 							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)(y+1) / height)) / w, sourceUV.yMax / h ) );
 						}
 						VerticesAdded( Vector3.right, colors[basis] );
@@ -140,9 +140,9 @@ public class Vixify : MonoBehaviour {
 							Rect sourceUV = TopSprites[0].textureRect;
 							float w = TopSprites[0].texture.width;
 							float h = TopSprites[0].texture.height;
-							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)x / (float)width)) / w, sourceUV.yMin / h ) );
+							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)x / width)) / w, sourceUV.yMin / h ) );
 							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)(x+1) / width)) / w, sourceUV.yMin / h ) );
-							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)x / (float)width)) / w, sourceUV.yMax / h ) );
+							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)x / width)) / w, sourceUV.yMax / h ) );
 							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)(x+1) / width)) / w, sourceUV.yMax / h ) );
 						}
 						VerticesAdded( Vector3.down, colors[basis] );
@@ -157,8 +157,8 @@ public class Vixify : MonoBehaviour {
 							Rect sourceUV = TopSprites[0].textureRect;
 							float w = TopSprites[0].texture.width;
 							float h = TopSprites[0].texture.height;
-							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)x / (float)width)) / w, sourceUV.yMin / h ) );
-							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)x / (float)width)) / w, sourceUV.yMax / h ) );
+							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)x / width)) / w, sourceUV.yMin / h ) );
+							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)x / width)) / w, sourceUV.yMax / h ) );
 							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)(x+1) / width)) / w, sourceUV.yMin / h ) );
 							uvs.Add( new Vector2( (sourceUV.xMin + sourceUV.width * ((float)(x+1) / width)) / w, sourceUV.yMax / h ) );
 						}
